@@ -232,7 +232,7 @@ public static class Host
 
     static void Story()
     {
-        Pad(Canvas(), "NextButton").SetActive(true);
+        Child(Canvas(), "NextButton");
         new GameObject("StoryManager").AddComponent<StoryManager>();
     }
 }
