@@ -17,12 +17,14 @@ namespace UnityEngine
             touching ??= new HashSet<Collider2D>();
             foreach (Collider2D other in FindObjectsOfType<Collider2D>())
             {
-                if (other == own || !Alive())
+                if (other == own)
                     continue;
                 if (!own.Overlaps(other))
                     touching.Remove(other);
                 else if (touching.Add(other))
                     Engine.SendAll(gameObject, "OnTriggerEnter2D", other);
+                if (!Alive())
+                    return;
             }
         }
     }
