@@ -6,13 +6,13 @@ public class BallEye : MonoBehaviour
     private Vector3 facingDirection;
     public GameObject Bullet;
     public float speed;
-    private int flameCount;
+    private int frameCount;
     public int shotFrequency;
 
     // Start is called before the first frame update
     void Start()
     {
-        flameCount = 0;
+        frameCount = 0;
         // 古いデータ読んでるときはおかしくなるの阻止
         if ((ParameterHolder.BallEyeLeft && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Title") || UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "HowToPlay")
         {
@@ -63,10 +63,10 @@ public class BallEye : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        flameCount++;
-        if (flameCount >= shotFrequency)
+        frameCount++;
+        if (frameCount >= shotFrequency)
         {
-            flameCount = 0;
+            frameCount = 0;
             Shot();
         }
     }
