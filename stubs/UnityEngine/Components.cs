@@ -12,7 +12,7 @@ namespace UnityEngine
 
         void Update()
         {
-            transform.position += (Vector3)(velocity * Engine.deltaTime);
+            transform.position += velocity * Engine.deltaTime;
             Collider2D own = GetComponent<Collider2D>();
             touching ??= new HashSet<Collider2D>();
             foreach (Collider2D other in FindObjectsOfType<Collider2D>())
